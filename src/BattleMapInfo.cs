@@ -1,0 +1,13 @@
+using System;
+
+/// <summary>
+/// Serializable so map entries can be edited as inspector list items.
+/// </summary>
+[Serializable]
+public class BattleMapInfo
+{
+    public UnityEngine.Sprite avatar;
+    public string name;
+    public int winReward;
+    public int loseReward;
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Has no members, so adding it gives an object no behaviour.
+/// </summary>
+public class BlinckButton : UnityEngine.MonoBehaviour
+{
+
+}

@@ -1,0 +1,79 @@
+using System;
+using System.Collections;
+
+namespace UnityStandardAssets.Utility
+{
+	/// <summary>
+	/// Runs each configured entry once, after its delay counted from Awake.
+	/// </summary>
+	public class TimedObjectActivator : UnityEngine.MonoBehaviour
+	{
+		[Serializable]
+		public class Entries
+		{
+			public TimedObjectActivator.Entry[] entries;
+		}
+
+		[Serializable]
+		public class Entry
+		{
+			public UnityEngine.GameObject target;
+			public TimedObjectActivator.Action action;
+			public float delay;
+		}
+
+		public enum Action
+		{
+			Activate,
+			Deactivate,
+			Destroy,
+			ReloadLevel,
+			Call
+		}
+
+		public Entries entries = new Entries();
+
+		void Awake()
+		{
+			// All timers start together in Awake, so delays do not add up across entries.
+			foreach(var entry in entries.entries) {
+				switch(entry.action) {
+				case Action.ReloadLevel:
+					StartCoroutine(ReloadLevel(entry));
+					break;
+				case Action.Deactivate:
+					StartCoroutine(Deactivate(entry));
+					break;
+				case Action.Activate:
+					StartCoroutine(Activate(entry));
+					break;
+				case Action.Destroy:
+					// The engine's own delayed destroy is used here instead of a coroutine.
+					UnityEngine.Object.Destroy(entry.target, entry.delay);
+					break;
+				default:
+					break;
+				}
+			}
+		}
+
+		System.Collections.IEnumerator Activate(Entry entry)
+		{
+			// WaitForSeconds uses scaled time, so a timeScale of 0 holds these actions back.
+			yield return new UnityEngine.WaitForSeconds(entry.delay);
+			entry.target.SetActive(true);
+		}
+
+		System.Collections.IEnumerator Deactivate(Entry entry)
+		{
+			yield return new UnityEngine.WaitForSeconds(entry.delay);
+			entry.target.SetActive(false);
+		}
+
+		System.Collections.IEnumerator ReloadLevel(Entry entry)
+		{
+			yield return new UnityEngine.WaitForSeconds(entry.delay);
+			UnityEngine.Application.LoadLevel(UnityEngine.Application.loadedLevel);
+		}
+	}
+}
