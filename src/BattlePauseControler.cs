@@ -94,9 +94,11 @@ public class BattlePauseControler : UnityEngine.MonoBehaviour
             botToSelfControll.StartControl();
             mainCam.SetActive(false);
             mainCamJoi.SetActive(false);
+            carControlJoi.SetActive(true);
             // Both camera components are pointed at the same bot transform.
             rccCarCamera.transform.GetComponent<RCCCarCamera>().playerCar = botToSelfControll.transform;
             rccCarCamera.target = botToSelfControll.transform;
+            rccCarCamera.Init();
             RCCCamGO.SetActive(true);
         }
     }

@@ -465,6 +465,8 @@ public class Bot : MonoBehaviour
     public void StartControl()
     {
         greenZoneHolder.SetUpWay(false, targetToMove, this);
+        controlByPlayer = true;
+        inBotSelfControler.StartRCCPlay();
         nameRotate.StartSelfControl();
         nameRotate.DriveSprite.SetActive(false);
     }
@@ -473,6 +475,8 @@ public class Bot : MonoBehaviour
     {
         Debug.Log("offController");
         greenZoneHolder.SetUpWay(false, targetToMove, this);
+        controlByPlayer = false;
+        inBotSelfControler.OffRCC();
         nameRotate.StopSelfConrol();
     }
 }

@@ -63,8 +63,8 @@ public class RCCCameraOrbit : MonoBehaviour
 
     public void Init()
     {
-        // playerTransform is not assigned in this class, so Init needs it set beforehand or it
-        // throws.
+        // The camera orbits the target it was given.
+        playerTransform = target;
         angles = playerTransform.rotation.eulerAngles;
         x = angles.y;
         // The initial pitch is the player's pitch plus heightKoef*8 (16 degrees with the default).

@@ -102,7 +102,7 @@ public class UpgradesMenu : MonoBehaviour
         int cost = PlayerData.instance.upgradeParams[paramId].startCost + PlayerData.instance.upgradeStepCost * tempC.possibleVehicles[vehicleId].upgrades[paramId];
 
         tempC.spendedMoneyForUpgrades += cost;
-        PlayerData.instance.AddMoney(cost);
+        PlayerData.instance.AddMoney(-cost);
         MenuController.instance.UpdateMoneyTexts();
         // The level is raised before UpdateInfo and SaveData so both see the new step.
         tempC.possibleVehicles[vehicleId].upgrades[paramId]++;

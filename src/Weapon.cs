@@ -150,6 +150,14 @@ public class Weapon : MonoBehaviour {
     }
 
     void Update() {
+        // The driven tank aims where its camera looks and may fire again once its reload has passed.
+        if (bot.controlByPlayer) {
+            moveTarget();
+            reloadTimer += Time.deltaTime;
+            if (reloadTimer >= bot.reload) {
+                canFire = true;
+            }
+        }
     }
 
     void RotateTransform(float minRot, float maxRot, Transform unit, ManipulatorScrollbar move) {
@@ -236,9 +244,10 @@ public class Weapon : MonoBehaviour {
 
     public void PlayerFire()
     {
-         // canFire is cleared here and never set back in this class, so this fires only once.
+         // canFire is set again by Update after the bot's reload.
          if (canFire) {
             canFire = false;
+            reloadTimer = 0;
             tempExplosionGO.SetActive(true);
             for (int i = 0; i < tempExplosionParticles.Length; i++) {
                 tempExplosionParticles[i].Emit(emitRate);
