@@ -39,6 +39,7 @@ public class MenuController : MonoBehaviour
         checkCoroutine = StartCoroutine(CheckIncentivized());
 
         achievementMenu.Init();
+        UpdateMoneyTexts();
     }
     void GetEarnedMoney()
     {

@@ -14,7 +14,7 @@ namespace UnityEngine
 
         /// <summary>The first active, enabled camera tagged MainCamera.</summary>
         public static Camera main =>
-            EngineLoop.objects.Where(g => !g.isAsset && g.tag == "MainCamera" && g.activeInHierarchy)
+            EngineLoop.objects.Where(g => g.tag == "MainCamera" && g.activeInHierarchy)
                 .Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c is object && c.enabled);
 
         public int pixelWidth => Screen.width;

@@ -98,7 +98,7 @@ namespace UnityEngine
 
         public bool activeSelf => activeSelfValue;
         [Obsolete] public bool active => activeInHierarchy;
-        public bool activeInHierarchy => !destroyed && activeSelfValue && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
+        public bool activeInHierarchy => !destroyed && !isAsset && activeSelfValue && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
         public GameObject gameObject => this;
 
         public void SetActive(bool value)

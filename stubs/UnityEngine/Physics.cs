@@ -33,7 +33,7 @@ namespace UnityEngine
         public bool isTrigger;
         public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
         internal virtual void Box(out Vector3 min, out Vector3 max) { min = max = transform.position; }
-        internal bool Live => enabled && !destroyed && gameObject.activeInHierarchy && !gameObject.isAsset;
+        internal bool Live => enabled && !destroyed && gameObject.activeInHierarchy;
     }
 
     public class BoxCollider : Collider
@@ -57,7 +57,7 @@ namespace UnityEngine
         static GameObject pressed;
 
         static IEnumerable<Collider> Colliders(int mask) =>
-            EngineLoop.objects.Where(g => (mask & (1 << g.layer)) != 0 && g.activeInHierarchy && !g.isAsset)
+            EngineLoop.objects.Where(g => (mask & (1 << g.layer)) != 0 && g.activeInHierarchy)
                 .SelectMany(g => g.components.OfType<Collider>()).Where(c => c.Live).ToList();
 
         /// <summary>Distance along the ray where it enters the box; a ray starting inside does not hit it.</summary>

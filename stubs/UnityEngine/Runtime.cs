@@ -59,9 +59,9 @@ namespace UnityEngine
             {
                 List<GameObject> batch = pendingAwake.ToList();
                 pendingAwake.Clear();
-                foreach (GameObject g in batch.Where(g => !g.isAsset && !g.destroyed && g.activeInHierarchy))
+                foreach (GameObject g in batch.Where(g => g.activeInHierarchy))
                 {
-                    Activate(g);
+                    g.components.ToList().ForEach(Wake);
                 }
             }
         }
