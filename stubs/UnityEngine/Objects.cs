@@ -388,7 +388,7 @@ namespace UnityEngine
                 }
                 return list;
             }
-            if (type.IsClass && type.IsSerializable && type.Assembly != typeof(string).Assembly)
+            if (type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && type.Assembly != typeof(string).Assembly)
             {
                 object copy = Activator.CreateInstance(type, true);
                 CopyFields(value, copy, map);

@@ -130,23 +130,26 @@ namespace UnityEngine
             return (closest - p).magnitude <= radius;
         }
 
-        static bool Overlap(Collider a, Collider b)
-        {
-            a.Box(out Vector3 amin, out Vector3 amax);
-            b.Box(out Vector3 bmin, out Vector3 bmax);
-            return amin.x <= bmax.x && amax.x >= bmin.x && amin.y <= bmax.y && amax.y >= bmin.y && amin.z <= bmax.z && amax.z >= bmin.z;
-        }
+        static bool Overlap((Vector3 min, Vector3 max) a, (Vector3 min, Vector3 max) b) =>
+            a.min.x <= b.max.x && a.max.x >= b.min.x && a.min.y <= b.max.y && a.max.y >= b.min.y && a.min.z <= b.max.z && a.max.z >= b.min.z;
 
         /// <summary>OnTriggerEnter to both sides when a box starts to overlap a trigger and one of them has a Rigidbody.</summary>
         internal static void Triggers()
         {
             List<Collider> all = Colliders(~0).ToList();
+            Dictionary<Collider, bool> bodies = all.ToDictionary(c => c, c => c.attachedRigidbody is object);
+            var boxes = new Dictionary<Collider, (Vector3, Vector3)>();
+            foreach (Collider c in all)
+            {
+                c.Box(out Vector3 min, out Vector3 max);
+                boxes[c] = (min, max);
+            }
             var now = new HashSet<(Collider, Collider)>();
             foreach (Collider trigger in all.Where(c => c.isTrigger))
             {
-                foreach (Collider other in all.Where(o => o != trigger && o.gameObject != trigger.gameObject))
+                foreach (Collider other in all)
                 {
-                    if ((trigger.attachedRigidbody is object || other.attachedRigidbody is object) && Overlap(trigger, other))
+                    if (other.gameObject != trigger.gameObject && (bodies[trigger] || bodies[other]) && Overlap(boxes[trigger], boxes[other]))
                     {
                         now.Add((trigger, other));
                     }
