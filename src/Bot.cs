@@ -124,6 +124,11 @@ public class Bot : MonoBehaviour
             }
 
             yield return delaySetTarget;
+            // The target may have been cleared during the wait, when this bot was destroyed.
+            if (!target)
+            {
+                break;
+            }
 
             // Move and stay orders take priority over chasing: the tank heads for the target only
             // when it has neither order.

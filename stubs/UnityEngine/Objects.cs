@@ -314,6 +314,10 @@ namespace UnityEngine
             {
                 Component n = (Component)Activator.CreateInstance(c.GetType());
                 n.gameObject = go;
+                if (n is Behaviour b)
+                {
+                    b.enabledValue = ((Behaviour)c).enabledValue;
+                }
                 go.components.Add(n);
                 map[c] = n;
             }
