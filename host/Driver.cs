@@ -112,7 +112,9 @@ namespace Host
             }
             foreach (Button b in UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.enabled))
             {
-                s.Append("button ").Append(b.name).Append(b.interactable ? "" : " (not interactable)").Append('\n');
+                string label = b.GetComponentInChildren<Text>()?.text;
+                s.Append("button ").Append(b.name).Append(label is null || label == b.name ? "" : " \"" + label + "\"")
+                    .Append(b.interactable ? "" : " (not interactable)").Append('\n');
             }
             foreach (Bot bot in UnityEngine.Object.FindObjectsOfType<Bot>().Where(b => b.enabled))
             {
