@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         public float fieldOfView = 60;
         public float orthographicSize = 5;
-        public bool orthographic;
 
         /// <summary>The first active, enabled camera tagged MainCamera.</summary>
         public static Camera main =>
@@ -43,7 +42,6 @@ namespace UnityEngine
     public class Material : Object
     {
         public Vector2 mainTextureOffset;
-        public Color color = Color.white;
 
         public Material() { }
 
@@ -51,7 +49,6 @@ namespace UnityEngine
         {
             name = source.name;
             mainTextureOffset = source.mainTextureOffset;
-            color = source.color;
         }
     }
 

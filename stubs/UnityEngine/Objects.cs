@@ -31,7 +31,6 @@ namespace UnityEngine
         public override bool Equals(object o) => o is Object other ? this == other : o is null && destroyed;
         public override int GetHashCode() => base.GetHashCode();
         public override string ToString() => name + " (" + GetType().Name + ")";
-        public int GetInstanceID() => base.GetHashCode();
 
         public static void Destroy(Object obj, float t = 0) => EngineLoop.Destroy(obj, t);
         [Obsolete] public static void DestroyObject(Object obj, float t = 0) => EngineLoop.Destroy(obj, t);
@@ -183,10 +182,6 @@ namespace UnityEngine
             return default;
         }
 
-        public bool CompareTag(string value) => tag == value;
-
-        public void SendMessage(string methodName) => components.ForEach(c => EngineLoop.Send(c, methodName));
-
         public static GameObject CreatePrimitive(PrimitiveType type)
         {
             GameObject go = new GameObject(type.ToString(), typeof(MeshFilter), typeof(MeshRenderer), typeof(BoxCollider));
@@ -215,7 +210,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false) => owner.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => owner.GetComponentInParent<T>();
-        public bool CompareTag(string value) => owner.tag == value;
     }
 
     public class Behaviour : Component
@@ -259,12 +253,8 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) => EngineLoop.coroutines.ForEach(c => { if (c == routine) c.done = true; });
         public void StopCoroutine(IEnumerator routine) => EngineLoop.coroutines.ForEach(c => { if (c.owner == this && c.routine == routine) c.done = true; });
         public void StopCoroutine(string methodName) => EngineLoop.coroutines.ForEach(c => { if (c.owner == this && c.methodName == methodName) c.done = true; });
-        public void StopAllCoroutines() => EngineLoop.coroutines.ForEach(c => { if (c.owner == this) c.done = true; });
 
         public void Invoke(string methodName, float time) => EngineLoop.invokes.Add(new EngineLoop.Invocation { owner = this, method = methodName, at = Time.time + time });
-        public void CancelInvoke(string methodName) => EngineLoop.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
-        public void CancelInvoke() => EngineLoop.invokes.RemoveAll(i => i.owner == this);
-        public bool IsInvoking(string methodName) => EngineLoop.invokes.Any(i => i.owner == this && i.method == methodName);
     }
 
     /// <summary>Copies a hierarchy the way Instantiate does in the engine.</summary>

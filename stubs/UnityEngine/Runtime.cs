@@ -410,7 +410,6 @@ namespace UnityEngine
         public static float realtimeSinceStartup { get; private set; }
         public static int frameCount { get; private set; }
         public static float timeScale = 1;
-        public static float fixedDeltaTime = 0.02f;
 
         internal static void Advance(float dt)
         {

@@ -106,19 +106,14 @@ namespace UnityEngine
 
         public int value;
         public static int NameToLayer(string layerName) => Array.IndexOf(names, layerName);
-        public static string LayerToName(int layer) => layer >= 0 && layer < names.Length ? names[layer] : "";
         public static implicit operator int(LayerMask mask) => mask.value;
         public static implicit operator LayerMask(int value) => new LayerMask { value = value };
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
         public Vector2 deltaPosition;
-        public TouchPhase phase;
     }
 
     /// <summary>Input as the host sets it: the pointer, its left button, touches, scroll and named axes.</summary>
@@ -169,7 +164,6 @@ namespace UnityEngine
         internal string sceneName;
         public float progress { get; internal set; }
         public bool isDone { get; internal set; }
-        public bool allowSceneActivation = true;
     }
 }
 
@@ -178,7 +172,6 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name;
-        public int buildIndex => SceneManager.sceneNames.IndexOf(name);
     }
 
     public static class SceneManager
@@ -226,7 +219,7 @@ namespace UnityEngine.SceneManagement
             foreach (AsyncOperation op in loading.ToList())
             {
                 op.progress = Math.Min(0.9f, op.progress + 0.9f * Time.unscaledDeltaTime / asyncLoadSeconds);
-                if (op.progress >= 0.9f && op.allowSceneActivation)
+                if (op.progress >= 0.9f)
                 {
                     loading.Remove(op);
                     op.isDone = true;

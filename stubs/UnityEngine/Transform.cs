@@ -114,8 +114,6 @@ namespace UnityEngine
             return new Vector3(l.x / s.x, l.y / s.y, l.z / s.z);
         }
 
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-
         public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
         public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
 
@@ -127,9 +125,6 @@ namespace UnityEngine
                 rotation = Quaternion.LookRotation(d, worldUp);
             }
         }
-
-        public void Rotate(Vector3 eulers) => localRotationValue = localRotationValue * Quaternion.Euler(eulers);
-        public void Translate(Vector3 v) => position += rotation * v;
     }
 
     public class RectTransform : Transform
