@@ -1,4 +1,4 @@
-// The host's frame loop and the player's commands: look, click, tap, drag, scroll, wait.
+// The host's frame loop and the player's commands: look, click, tap, drag, pinch, scroll, wait.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -90,9 +90,36 @@ namespace Host
                 Input.axes[axis] = v;
             }
             Input.mouseHeld = true;
-            Wait(seconds);
+            for (int i = 0, n = Math.Max(1, (int)Math.Ceiling(seconds / step - 1e-4)); i < n; i++)
+            {
+                // The finger moves with the drag, a few pixels a frame, and stays on the screen.
+                Vector3 p = Input.mousePosition + new Vector3(h, v, 0) * 10;
+                Input.mousePosition = new Vector3(Mathf.Clamp(p.x, 0, Screen.width), Mathf.Clamp(p.y, 0, Screen.height), 0);
+                EngineLoop.Step(step);
+            }
             Input.mouseHeld = false;
             Input.axes.Clear();
+            EngineLoop.Step(step);
+        }
+
+        /// <summary>Two touches either side of the screen centre move apart by d pixels in all (negative: together) over half a second.</summary>
+        public static void Pinch(float d)
+        {
+            Vector2 centre = new Vector2(Screen.width / 2f, Screen.height / 2f), half = new Vector2(50 + Math.Max(0, -d / 2), 0);
+            Vector2 move = new Vector2(d / 2 / 15, 0), delta = Vector2.zero;
+            Input.mouseHeld = true;
+            for (int i = 0; i <= 15; i++)
+            {
+                Input.touches.Clear();
+                Input.touches.Add(new Touch { position = centre - half, deltaPosition = delta * -1 });
+                Input.touches.Add(new Touch { position = centre + half, deltaPosition = delta });
+                Input.mousePosition = centre - half;
+                EngineLoop.Step(step);
+                half += move;
+                delta = move;
+            }
+            Input.touches.Clear();
+            Input.mouseHeld = false;
             EngineLoop.Step(step);
         }
 
@@ -138,10 +165,11 @@ namespace Host
                     case "click": return Click(string.Join(" ", w.Skip(1)));
                     case "tap": Tap(f(1), f(2)); return "tapped";
                     case "drag": Drag(f(1), f(2), f(3)); return "dragged";
+                    case "pinch": Pinch(f(1)); return "pinched";
                     case "scroll": Scroll(f(1)); return "scrolled";
                     case "wait": Wait(f(1)); return "waited";
                     case null: return "";
-                    default: return "commands: look, click NAME, tap X Y, drag H V SECONDS, scroll N, wait SECONDS, quit";
+                    default: return "commands: look, click NAME, tap X Y, drag H V SECONDS, pinch D, scroll N, wait SECONDS, quit";
                 }
             }
             catch (Exception ex) when (ex is FormatException || ex is IndexOutOfRangeException)

@@ -501,33 +501,34 @@ namespace Tests
         [Fact]
         public void Job23_TheBattleCameraOrbitsZoomsPansInItsBoxAndGlidesToTheObserveView()
         {
-            Battle();
+            Mission();
+            Place(1, row);
             CameraOrbit orbit = Game.cameraController.cameraOrbit;
             Transform pivot = Game.cameraController.cameraMove.target, cam = Camera.main.transform;
             float yaw = cam.eulerAngles.y;
-            Driver.Drag(1, 0, 0.5f);
+            Assert.Equal("dragged", Driver.Command("drag 1 0 0.5"));
             Assert.InRange(Turn(yaw, cam.eulerAngles.y), 10, 90);
             for (int i = 0; i < 20; i++)
             {
-                Driver.Scroll(-1);
+                Driver.Command("scroll -1");
             }
             Assert.Equal(50, orbit.distance);
             Assert.Equal(50, Vector3.Distance(cam.position, pivot.position + Vector3.up * 2), 2);
-            Driver.Drag(0, 1, 4);
+            Driver.Command("drag 0 1 4");
             Assert.Equal(Field.startCameraPositionTransform.position.z - 10, pivot.position.z, 2);
-            Input.touches.Add(new Touch { position = new Vector2(540, 360), deltaPosition = new Vector2(-10, 0) });
-            Input.touches.Add(new Touch { position = new Vector2(740, 360), deltaPosition = new Vector2(10, 0) });
-            Input.mouseHeld = true;
-            Driver.Wait(0.5f);
-            Input.mouseHeld = false;
-            Input.touches.Clear();
-            Assert.InRange(orbit.distance, 10, 45);
+            Assert.Equal("pinched", Driver.Command("pinch 200"));
+            float pinched = orbit.distance;
+            Assert.InRange(pinched, 10, 45);
+            Driver.Command("pinch -200");
+            Assert.True(orbit.distance > pinched);
+            Assert.Equal("700 PTS", Text("Points"));
             for (int i = 0; i < 20; i++)
             {
-                Driver.Scroll(1);
+                Driver.Command("scroll 1");
             }
             Assert.Equal(10, orbit.distance);
 
+            Assert.Equal("clicked Start Battle", Driver.Click("Start Battle"));
             Assert.Equal("clicked Observe", Driver.Click("Observe"));
             Assert.False(Game.gameMenu.cameraControlJoystickGO.activeSelf);
             Driver.Wait(3.2f);
