@@ -29,11 +29,13 @@ public class AutoScaleButton : MonoBehaviour
         selfImage = GetComponent<Image>();
     }
     /// <summary>
-    /// Public so menus can re-run it after changing scale or blinced; each call snaps the element
-    /// back to maxScale and full alpha first.
+    /// Public so menus can re-run it after changing scale or blinced; each call stops the running
+    /// pulse and blink and snaps the element back to maxScale and full alpha first.
     /// </summary>
     public void OnEnable()
     {
+        // A repeated call restarts the pulse and blink instead of running them twice.
+        StopAllCoroutines();
         ResetScale();
         SetZero();
         // Started by name because ScaleUp and ScaleDown stop each other by name; a coroutine
@@ -104,7 +106,9 @@ public class AutoScaleButton : MonoBehaviour
         timer = 0;
         // Fetched again here because OnEnable can run before Start has cached the Image.
         selfImage = GetComponent<Image>();
-        selfImage.color = new Color(selfImage.color.r, selfImage.color.g, selfImage.color.b, 1);
+        // An element that only scales may have no Image.
+        if (selfImage)
+            selfImage.color = new Color(selfImage.color.r, selfImage.color.g, selfImage.color.b, 1);
         transform.localScale = Vector3.one * maxScale;
     }
     private void ResetScale()

@@ -143,6 +143,10 @@ public class Bot : MonoBehaviour
                 {
                     agent.Stop();
                 }
+                else
+                {
+                    agent.Resume();
+                }
 
                 if(haveOrderMove)
                 {
@@ -248,6 +252,12 @@ public class Bot : MonoBehaviour
     /// </summary>
     public void AddArmor(float value)
     {
+        // A wreck takes no more hits, so shots still in flight do not destroy it again.
+        if (curArmor <= 0.0f)
+        {
+            return;
+        }
+
         // The team health total takes the raw value before defence and the cap are applied, and
         // only from a tank that is still alive.
         if (botType == BotType.Tank && curArmor > 0.0f)
@@ -257,9 +267,8 @@ public class Bot : MonoBehaviour
 
         if (value < 0)
         {
-            // Defence adds to the damage, it does not cut it: with defence 0.06, a hit of -35
-            // becomes -37.1.
-            value += value * defence;
+            // Defence cuts the damage: with defence 0.06, a hit of -35 becomes -32.9.
+            value -= value * defence;
         }
 
         curArmor += value;

@@ -82,7 +82,8 @@ public class BotMeny : UnityEngine.MonoBehaviour
         // meantime issues a new move order.
         while (!setDest && this.gameObject.activeInHierarchy)
         {
-            yield return new UnityEngine.WaitForSecondsRealtime(0.01f);
+            // Every frame, so a one-frame mouse-down is never skipped; frames run while timeScale is 0.
+            yield return null;
             UnityEngine.Ray ray = UnityEngine.Camera.main.ScreenPointToRay(UnityEngine.Input.mousePosition);
             UnityEngine.RaycastHit hit;
             if (UnityEngine.Physics.Raycast(ray, out hit, 500))

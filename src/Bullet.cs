@@ -49,10 +49,16 @@ public class Bullet : MonoBehaviour
             hits = Physics.RaycastAll(transform.position, forwardDirection, range,
             1 << LayerMask.NameToLayer("Bot") | 1 << LayerMask.NameToLayer("BotPlane")
             );
+            // RaycastAll gives its hits in no order; nearest first, so the shot stops at the first bot.
+            System.Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
         }
         else
         {
-            Physics.Raycast(transform.position, forwardDirection, out hit, range);
+            // A bomb that finds nothing within range bursts where its flight ends.
+            if (!Physics.Raycast(transform.position, forwardDirection, out hit, range))
+            {
+                hit.point = transform.position + forwardDirection * range;
+            }
             // Bombs damage every bot within bombRadius of the impact point; plain shots hit only
             // the first enemy along the ray.
             hits = Physics.SphereCastAll(hit.point, bombRadius, Vector3.one, 1.0f,

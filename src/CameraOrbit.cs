@@ -165,14 +165,12 @@ public class CameraOrbit : MonoBehaviour
                 {
                 }
 
-                // The clamp runs before the scroll step, so scrolling can leave distance up to one
-                // step outside the range until the next tick.
                 distance = Mathf.Clamp(distance, minDist, maxDist);
                 curSize = Mathf.Clamp(curSize, minDist, maxDist);
                 if (Input.mouseScrollDelta.y != 0)
                 {
-                    // One scroll notch changes distance by 4 units.
-                    distance -= Input.mouseScrollDelta.y * 100 * 0.04f;
+                    // One scroll notch changes distance by 4 units, within the range.
+                    distance = Mathf.Clamp(distance - Input.mouseScrollDelta.y * 100 * 0.04f, minDist, maxDist);
                 }
 
                 rotation = Quaternion.Euler(y, x, 0);

@@ -14,6 +14,7 @@ public class ChangeMaterial : MonoBehaviour {
         meshRenderers = GetComponentsInChildren<MeshRenderer>();
         toChangeMaterials = new Material[meshRenderers.Length];
         for (int i = 0; i < meshRenderers.Length; i++) {
+            toChangeMaterials[i] = meshRenderers[i].sharedMaterial;
             for (int j = 0; j < startMaterials.Length; j++) {
                 // Each renderer is matched by its shared material to the slot with the same index
                 // in destroyedMaterials, so both arrays must line up and destroyedMaterials must
@@ -28,7 +29,7 @@ public class ChangeMaterial : MonoBehaviour {
 
     public void ChangeMaterialToDestroyed() {
         for (int j = 0; j < meshRenderers.Length; j++) {
-            // Renderers whose material matched nothing get null here.
+            // Renderers whose material matched nothing keep their own.
             meshRenderers[j].sharedMaterial = toChangeMaterials[j];
         }
         explosions.fire.SetActive(true);

@@ -37,7 +37,8 @@ public class ChangeTrees : MonoBehaviour
     [ContextMenu("ScaleTree")]
     public void ScaleTree()
     {
-        count = transform.childCount;
+        // A count of its own, so DeleteOld still removes only the trees Change replaced.
+        int count = transform.childCount;
 
         for (int i = 0; i < count; i++)
         {

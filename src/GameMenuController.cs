@@ -205,11 +205,11 @@ public class GameMenuController : MonoBehaviour {
 
     public void SetHealthSliderValue(float healthTeam0, float healthTeam1)
     {
-        // "< -0" is the same as "< 0"; negative health is replaced by a tiny positive value so the
-        // division below keeps a denominator.
-        if (healthTeam0 < -0)
+        // Zero or negative health is replaced by a tiny positive value so the division below keeps
+        // a denominator.
+        if (healthTeam0 <= 0)
             healthTeam0 = 0.00001f;
-        if (healthTeam1 < -0)
+        if (healthTeam1 <= 0)
             healthTeam1 = 0.00001f;
 
         // Team 0's share of the total health, e.g. 30 and 70 give 0.3.

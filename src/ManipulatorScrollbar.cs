@@ -32,8 +32,9 @@ public class ManipulatorScrollbar : MonoBehaviour ,IPointerUpHandler,IPointerDow
     public void OnPointerUp(PointerEventData eventData)
     {
         pressed = false;
-        // Snapping to the centre on release recentres the handle once the finger lifts.
+        // Snapping to the centre on release recentres the handle and the value once the finger lifts.
         this.GetComponent<Scrollbar>().value=0.5f;
+        value = 0.5f;
     }
     void OnEnable()
     {

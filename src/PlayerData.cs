@@ -175,7 +175,8 @@ public class PlayerData : MonoBehaviour
         // Booleans are stored as 1 or 0, and any other stored value reads as false.
         tutorialShow = PlayerPrefs.GetInt("tutorialShow") == 1 ? true : false;
         playerExp = PlayerPrefs.GetInt("playerExp");
-        playerLevel = PlayerPrefs.GetInt("playerLevel");
+        // A first run that saved only the money key has no level yet: it is level 1, as LoadDefault sets.
+        playerLevel = PlayerPrefs.GetInt("playerLevel", 1);
 
         earnedGoldForAchievement = PlayerPrefs.GetInt("earnedGoldForAchievement");
         spendedGoldForAchievement = PlayerPrefs.GetInt("spendedGoldForAchievement");

@@ -208,7 +208,8 @@ public class RCCCameraOrbit : MonoBehaviour
             // next orbit step continues from the eased rotation.
             transform.rotation = Quaternion.Lerp(transform.rotation,startPosition.rotation, Time.deltaTime * k);
             x = transform.rotation.eulerAngles.y;
-            y = transform.rotation.eulerAngles.x;
+            // Pitch as a signed angle, so a slightly raised view reads -5, not 355, for ClampAngle.
+            y = Mathf.DeltaAngle(0f, transform.rotation.eulerAngles.x);
         }
     }
 

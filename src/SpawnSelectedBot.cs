@@ -75,7 +75,7 @@ public class SpawnSelectedBot : MonoBehaviour {
                                         offset = new Vector3( -(i / 4) * 1.75f - 0.1f, 0, 0);
                                         break;
                                     case 3:
-                                        offset = new Vector3( 0, 0, (i / 4) * 1.75f - 0.1f);
+                                        offset = new Vector3( 0, 0, -(i / 4) * 1.75f - 0.1f);
                                         break;
                                     default:
                                         break;

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 public class URLButton : MonoBehaviour
@@ -12,9 +13,9 @@ public class URLButton : MonoBehaviour
 
     void SetCompanyName()
     {
-        // Substring throws if the application identifier is shorter than 15 characters. When no
-        // case matches, companyName keeps its previous value.
-        switch (bundle.Substring(0, 15))
+        // The company is the identifier's first two parts, "com.evrotro" of "com.evrotro.tanks".
+        // When no case matches, companyName keeps its previous value.
+        switch (string.Join(".", bundle.Split('.').Take(2)))
         {
             case "com.evrotro":
                 companyName = "Publisher+Alpha";

@@ -89,9 +89,11 @@ public class UpgradesMenu : MonoBehaviour
                 }
                 Debug.Log(j + "   " + (tempC.possibleVehicles[i].upgrades[j] < PlayerData.instance.upgradeParams[j].stepsCount));
                 // Runs after the detection-radius block, so reaching the step limit hides the buy
-                // button even where that block showed it.
-                elements[i].upgradeParamElements[j].buyUpgradeButton.gameObject.SetActive(tempC.possibleVehicles[i].upgrades[j] < PlayerData.instance.upgradeParams[j].stepsCount);
-                elements[i].upgradeParamElements[j].incrementValueParamText.gameObject.SetActive(tempC.possibleVehicles[i].upgrades[j] < PlayerData.instance.upgradeParams[j].stepsCount);
+                // button even where that block showed it; a radius the vehicle does not use stays hidden.
+                bool canUpgrade = tempC.possibleVehicles[i].upgrades[j] < PlayerData.instance.upgradeParams[j].stepsCount
+                    && (j != (int)VehicleParamType.DetectedRadius || tempC.possibleVehicles[i].usedDetectedRadius);
+                elements[i].upgradeParamElements[j].buyUpgradeButton.gameObject.SetActive(canUpgrade);
+                elements[i].upgradeParamElements[j].incrementValueParamText.gameObject.SetActive(canUpgrade);
             }
         }
     }

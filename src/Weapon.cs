@@ -127,9 +127,9 @@ public class Weapon : MonoBehaviour {
             if (rotateBarrelTween != null) {
                 rotateBarrelTween.Kill();
             }
-            // All three components are overwritten, so the barrel aims at the position stored when
-            // the turn started, not the target's current position.
-            tempV3_0 = target.position;
+            // The barrel aims at the position stored when the turn started, not the target's current
+            // position, so a target destroyed meanwhile is not read.
+            tempV3_0 = tempV3;
             tempV3_0.x = tempV3.x;
             tempV3_0.z = tempV3.z;
             tempV3_0.y = tempV3.y;
@@ -239,6 +239,10 @@ public class Weapon : MonoBehaviour {
             {
                 pool.trMech.enabled = false;
             }
+        }
+        else
+        {
+            pool.trMech.enabled = false;
         }
     }
 

@@ -209,7 +209,7 @@ namespace Tests
             Bot hit = Units(1).First(b => b.curArmor < b.maxArmor);
             float loss = hit.maxArmor - hit.curArmor;
             // One shell (tank 35, gun 45) or one bomb (25), which hits both boxes of a tank (50).
-            Assert.Contains(new[] { 35f, 25f, 50f, 45f }, d => Math.Abs(d * (1 + hit.defence) - loss) < 0.01f);
+            Assert.Contains(new[] { 35f, 25f, 50f, 45f }, d => Math.Abs(d * (1 - hit.defence) - loss) < 0.01f);
 
             Assert.True(Driver.WaitUntil(() => Shots(tank) > 0, 20));
             Assert.InRange(Vector3.Distance(tank.transform.position, tank.target.position), 0, tank.detectRadius + 15);
@@ -229,6 +229,31 @@ namespace Tests
             Assert.Equal("wreck", wreck.transform.Find("Hull").GetComponent<MeshRenderer>().sharedMaterial.name);
             Assert.True(wreck.GetComponentInChildren<Explosions>().fire.activeSelf);
             Assert.True(Driver.WaitUntil(() => Game.gameMenu.allHealthSlider.value != health, 30));
+        }
+
+        [Fact]
+        public void Rule_AShellHitsOnlyTheNearestEnemyAndAWreckIsDestroyedOnce()
+        {
+            Mission(tanksAndGuns);
+            Place(1, (0, 0));
+            Bot far = Team(1).botsTanks[0], near = Team(1).botsTanks[1];
+            far.transform.position = new Vector3(100, 0, -80);
+            near.transform.position = new Vector3(100, 0, -90);
+            Bullet shell = Units(0)[0].GetComponent<GunWithObjectPooling>().instances[0].GetComponent<Bullet>();
+            shell.transform.position = new Vector3(100, 0.7f, -100);
+            shell.transform.rotation = Quaternion.identity;
+            shell.gameObject.SetActive(true);
+            Driver.Wait(0.5f);
+            Assert.Equal(far.maxArmor, far.curArmor);
+            Assert.Equal(near.maxArmor - shell.damage * (1 - near.defence), near.curArmor, 3);
+
+            float mass = near.GetComponent<Rigidbody>().mass;
+            near.AddArmor(-1000, 0.1f);
+            near.AddArmor(-1000, 0.2f);
+            Driver.Wait(0.5f);
+            Assert.False(near.enabled);
+            Assert.Equal(mass * 100, near.GetComponent<Rigidbody>().mass);
+            Assert.Single(Object.FindObjectsOfType<ParticleSystem>(), p => p.name == "Wreck Explosion(Clone)");
         }
 
         [Fact]
@@ -371,6 +396,14 @@ namespace Tests
             Vector3 held = holder.transform.position;
             Assert.True(Driver.WaitUntil(() => Vector3.Distance(mover.transform.position, ground) < 4.5f, 15));
             Assert.Equal(held, holder.transform.position);
+
+            Driver.Click("Tactical Pause");
+            Tap(holder.transform.position + Vector3.up);
+            Driver.Click("Move");
+            var aside = new Vector3(25, 0, -30);
+            Tap(aside);
+            Driver.Click("Tactical Pause");
+            Assert.True(Driver.WaitUntil(() => Vector3.Distance(holder.transform.position, aside) < 4.5f, 15));
         }
 
         [Fact]
@@ -383,6 +416,8 @@ namespace Tests
             Tap(tank.transform.position + Vector3.up);
             Assert.Equal("clicked Drive", Driver.Click("Drive"));
             Assert.True(tank.nameRotate.DriveSprite.activeSelf);
+            // On a rise, so the drive camera's start pose looks slightly up.
+            tank.transform.position += Vector3.up * 3;
             Driver.Click("Tactical Pause");
 
             Assert.True(tank.controlByPlayer);
@@ -408,6 +443,9 @@ namespace Tests
             Driver.Wait(tank.reload + 0.1f);
             Driver.Click("Fire");
             Assert.Equal(6, Shots(tank));
+            Driver.Wait(3);
+            Assert.Equal("dragged", Driver.Command("drag 0 0.2 0.3"));
+            Assert.InRange(Turn(0, Camera.main.transform.eulerAngles.x), 0, 10);
 
             Driver.Click("Tactical Pause");
             Assert.False(tank.controlByPlayer);

@@ -40,6 +40,8 @@ namespace Tests
             Start();
             Assert.Equal(0, Saved("money"));
             Assert.Equal(1, Data.GetPlayerLevel());
+            Driver.Launch(prefsPath);
+            Assert.Equal(1, Data.GetPlayerLevel());
             AudioSource music = AudioManager.instance.backgroundAudioSource;
             Assert.True(music.isPlaying);
             Assert.Equal("menuMusic", music.clip.name);
@@ -89,6 +91,8 @@ namespace Tests
             Assert.Equal(1000 - cost, Saved("money"));
             Assert.Equal(1, Saved("countrys1possibleVehicles0upgrades0"));
             Assert.Equal(cost, Saved("countrys1spendedMoneyForUpgrades"));
+            Assert.Null(Driver.FindButton("Buy 1 4"));
+            Assert.Null(Text("Increment 1 4"));
         }
 
         [Fact]
@@ -253,13 +257,15 @@ namespace Tests
             TextWriter console = Console.Out;
             var output = new StringWriter();
             Console.SetOut(output);
+            string identifier = Application.identifier;
             try
             {
+                Application.identifier = "com.zalteza.battle";
                 Start();
-                string store = "open url: market://details?id=" + Application.identifier;
+                string store = "open url: market://details?id=com.zalteza.battle";
                 Clicks("Rate Us", "More Games");
                 Assert.Contains(store, output.ToString());
-                Assert.Contains("open url: market://search?q=pub:", output.ToString());
+                Assert.Contains("open url: market://search?q=pub:Publisher+Charlie", output.ToString());
                 Assert.Equal("Show Rating Windows", Text("Rating Window Label").text);
                 Clicks("Rating Window");
                 Assert.Equal("Hide Rating Windows", Text("Rating Window Label").text);
@@ -274,6 +280,7 @@ namespace Tests
             finally
             {
                 Console.SetOut(console);
+                Application.identifier = identifier;
             }
         }
 

@@ -517,6 +517,7 @@ namespace Tests
             Assert.Equal(0.2f, crane.value);
             crane.OnPointerUp(new PointerEventData());
             Assert.Equal(0.5f, bar.value);
+            Assert.Equal(0.5f, crane.value);
             bar.value = 0.9f;
             Frame();
             Assert.NotEqual(0.9f, crane.value);
@@ -568,16 +569,16 @@ namespace Tests
                 Near(old.forward, tree.forward);
                 Near(old.localScale, tree.localScale);
             }
-            trees.DeleteOld();
-            Assert.Equal(3, forest.childCount);
-            Assert.All(forest.Cast<Transform>(), t => Assert.EndsWith("(Clone)", t.name));
-            Near(new Vector3(110, 0, 2), forest.GetChild(2).position);
             trees.ScaleTree();
             foreach (Transform t in forest)
             {
                 Assert.InRange(t.localScale.x, 0.5f, 1f);
                 Near(Vector3.one * t.localScale.x, t.localScale, 1e-4f);
             }
+            trees.DeleteOld();
+            Assert.Equal(3, forest.childCount);
+            Assert.All(forest.Cast<Transform>(), t => Assert.EndsWith("(Clone)", t.name));
+            Near(new Vector3(110, 0, 2), forest.GetChild(2).position);
         }
 
         [Fact]

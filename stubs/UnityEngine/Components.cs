@@ -168,7 +168,11 @@ namespace UnityEngine.AI
             return true;
         }
 
-        [Obsolete] public void Stop() => hasPath = false;
+        bool stopped;
+
+        /// <summary>Halts the agent until Resume; a new destination does not resume it.</summary>
+        [Obsolete] public void Stop() => stopped = true;
+        [Obsolete] public void Resume() => stopped = false;
 
         public bool Warp(Vector3 newPosition)
         {
@@ -180,7 +184,7 @@ namespace UnityEngine.AI
         void Update()
         {
             velocity = Vector3.zero;
-            if (!hasPath)
+            if (!hasPath || stopped)
             {
                 return;
             }

@@ -253,6 +253,7 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) => EngineLoop.coroutines.ForEach(c => { if (c == routine) c.done = true; });
         public void StopCoroutine(IEnumerator routine) => EngineLoop.coroutines.ForEach(c => { if (c.owner == this && c.routine == routine) c.done = true; });
         public void StopCoroutine(string methodName) => EngineLoop.coroutines.ForEach(c => { if (c.owner == this && c.methodName == methodName) c.done = true; });
+        public void StopAllCoroutines() => EngineLoop.coroutines.ForEach(c => { if (c.owner == this) c.done = true; });
 
         public void Invoke(string methodName, float time) => EngineLoop.invokes.Add(new EngineLoop.Invocation { owner = this, method = methodName, at = Time.time + time });
     }

@@ -97,13 +97,14 @@ namespace UnityEngine
                     hits.Add(new RaycastHit { collider = c, point = origin + d * t, distance = t });
                 }
             }
-            return hits.OrderBy(h => h.distance).ToArray();
+            // In the order the scene holds the colliders, not by distance: the engine promises no order.
+            return hits.ToArray();
         }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
             RaycastHit[] hits = RaycastAll(origin, direction, maxDistance, layerMask);
-            hitInfo = hits.FirstOrDefault();
+            hitInfo = hits.OrderBy(h => h.distance).FirstOrDefault();
             return hits.Length > 0;
         }
 
