@@ -331,11 +331,11 @@ public class BotController : MonoBehaviour
         teamsInfos[teamId].RemoveBot(bot);
         if (teamsInfos[teamId].botsCount > 0 && GameController.instance.isStartBattle)
         {
-            СheckTeams();
+            CheckTeams();
         }
     }
 
-    private void СheckTeams()
+    private void CheckTeams()
     {
         int firstTanksCount = teamsInfos[0].botsTanks.Count;
         int secondTanksCounter = teamsInfos[1].botsTanks.Count;

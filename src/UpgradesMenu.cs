@@ -119,15 +119,15 @@ public class UpgradesMenu : MonoBehaviour
         if (OnUpgradeCheckMinLevel != null)
         {
             // 1000 acts as a ceiling; the loop finds the smallest level among all parameters.
-            int maxLevel = 1000;
+            int minLevel = 1000;
             for (int i = 0; i < tempC.possibleVehicles[vehicleId].upgrades.Length; i++)
             {
-                if (tempC.possibleVehicles[vehicleId].upgrades[i] < maxLevel)
+                if (tempC.possibleVehicles[vehicleId].upgrades[i] < minLevel)
                 {
-                    maxLevel = tempC.possibleVehicles[vehicleId].upgrades[i];
+                    minLevel = tempC.possibleVehicles[vehicleId].upgrades[i];
                 }
             }
-            OnUpgradeCheckMinLevel(maxLevel);
+            OnUpgradeCheckMinLevel(minLevel);
         }
     }
 }

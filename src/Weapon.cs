@@ -225,15 +225,15 @@ public class Weapon : MonoBehaviour {
     public void moveTarget()
     {
 
-        RaycastHit ray;
+        RaycastHit hit;
         // The ray goes through the centre of the driving camera's view, up to 500 units.
-        Ray fire = GameController.instance.battlePauseControler.rccCam.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0.5f));
+        Ray ray = GameController.instance.battlePauseControler.rccCam.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0.5f));
 
-        if (Physics.Raycast(fire, out ray, 500))
+        if (Physics.Raycast(ray, out hit, 500))
         {
-            if (ray.collider) {
+            if (hit.collider) {
                 pool.trMech.enabled = true;
-                pool.tr.position = ray.point;
+                pool.tr.position = hit.point;
             }
             else
             {
