@@ -89,7 +89,7 @@ public class AutoScaleButton : MonoBehaviour
             }
             else if(timer < 2f)
             {
-                var alfa = 1f * (timer / 2f);
+                var alfa = timer / 2f;
                 if (alfa > 1f)
                     alfa = 1f;
                 selfImage.color = new Color(selfImage.color.r, selfImage.color.g, selfImage.color.b, alfa);

@@ -58,7 +58,7 @@ public class BotController : MonoBehaviour
         int[] uprgadesCount = new int[5];
         // Enemy upgrade level grows with how far into the campaign this battle is: halfway, with
         // 10 steps, gives 5 - 2 = 3.
-        float step = (float)PlayerData.instance.selectedBattleId / (float)PlayerData.instance.allBattlesCount;
+        float step = (float)PlayerData.instance.selectedBattleId / PlayerData.instance.allBattlesCount;
         for (int i = 0; i < uprgadesCount.Length; i++)
         {
             float stepsValue = step * PlayerData.instance.upgradeParams[i].stepsCount;
@@ -78,7 +78,7 @@ public class BotController : MonoBehaviour
             tempBot = SpawnBot(teamInfo, id, isToPlayer, teamId, rndVehicleIndex);
 
             tanksTransform = tempBot.transform;
-            tanksTransform.localPosition = (float)count * deltaPosition;
+            tanksTransform.localPosition = count * deltaPosition;
 
             if (tempBot.botType == BotType.Plane)
             {

@@ -83,7 +83,7 @@ public class CameraController : MonoBehaviour
     IEnumerator MoveCamera(Vector3 startPosition, float delayBeforeStartMoveCamera)
     {
         yield return new WaitForSeconds(delayBeforeStartMoveCamera);
-        cameraMove.target.DOMove(startPosition, moveToStartPositionDuration).OnStart((() =>
+        cameraMove.target.DOMove(startPosition, moveToStartPositionDuration).OnStart(() =>
             {
                 DOTween.To(() => { return cameraOrbit.distance; }, x => { cameraOrbit.distance = x; }, cameraOrbit.maxDist,
                     moveToStartPositionDuration * 0.5f).OnComplete(() =>
@@ -91,12 +91,12 @@ public class CameraController : MonoBehaviour
                     DOTween.To(() => { return cameraOrbit.distance; }, x => { cameraOrbit.distance = x; },
                         cameraOrbit.minDist + 30, moveToStartPositionDuration * 0.5f);
                 });
-            }))
-            .OnComplete((() =>
+            })
+            .OnComplete(() =>
             {
                 cameraMove.isCanMove = true;
                 GameController.instance.gameMenu.ActivatedChooseArmyMenu();
-            }));
+            });
     }
 
     /// <summary>
@@ -109,11 +109,11 @@ public class CameraController : MonoBehaviour
         RaycastHit hit;
         Physics.Raycast(firstObsevPositionTransform.position, firstObsevPositionTransform.forward, out hit, 1000);
 
-        cameraMove.target.DOMove(hit.point, moveToStartPositionDuration * 0.5f).OnStart((() =>
+        cameraMove.target.DOMove(hit.point, moveToStartPositionDuration * 0.5f).OnStart(() =>
         {
             DOTween.To(() => { return cameraOrbit.distance; }, x => { cameraOrbit.distance = x; },
                 cameraOrbit.maxDist - 10,
                 moveToStartPositionDuration * 0.5f);
-        })).OnComplete((() => GameController.instance.gameMenu.SetActiveCameraControlJoystick(true)));
+        }).OnComplete(() => GameController.instance.gameMenu.SetActiveCameraControlJoystick(true));
     }
 }

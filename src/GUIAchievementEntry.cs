@@ -83,13 +83,12 @@ public class GUIAchievementEntry : MonoBehaviour
         achievementButton.onClick.RemoveAllListeners();
         achievementButton.onClick.AddListener(() =>
         {
-            var ach = achievement;
             // The flag is cleared before paying and rebuilding, so the rebuilt row shows as
             // claimed and cannot pay again. The rebuild destroys this row, so later lines must not
             // rely on it.
-            ach.info.GiveRewardToPlayer = false;
+            achievement.info.GiveRewardToPlayer = false;
 
-            PlayerData.instance.AddMoney(ach.rewardMoney);
+            PlayerData.instance.AddMoney(achievement.rewardMoney);
             menu.SetupAchievementsContainer();
 
             // Money labels are refreshed only when a MenuController exists.

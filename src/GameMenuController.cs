@@ -59,7 +59,7 @@ public class GameMenuController : MonoBehaviour {
     /// </summary>
     IEnumerator CheckIncentivized()
     {
-        while(enabled != false)
+        while(enabled)
         {
             SetActiveX2ButtonGOs(GMHZ_Show.IncentivizedAvailable);
             yield return checkDelay;

@@ -82,10 +82,10 @@ public class Plane : MonoBehaviour {
     /// </summary>
     float ClampAngle(float a) {
         if (a > 360) {
-            return a = a - 360;
+            return a - 360;
         }
         else if (a < -360) {
-            return a = a + 360;
+            return a + 360;
         }
         else {
             return a;

@@ -173,7 +173,7 @@ public class PlayerData : MonoBehaviour
         countLose = PlayerPrefs.GetInt("countLose");
 
         // Booleans are stored as 1 or 0, and any other stored value reads as false.
-        tutorialShow = PlayerPrefs.GetInt("tutorialShow") == 1 ? true : false;
+        tutorialShow = PlayerPrefs.GetInt("tutorialShow") == 1;
         playerExp = PlayerPrefs.GetInt("playerExp");
         // A first run that saved only the money key has no level yet: it is level 1, as LoadDefault sets.
         playerLevel = PlayerPrefs.GetInt("playerLevel", 1);
@@ -183,9 +183,9 @@ public class PlayerData : MonoBehaviour
 
         for (int i = 0; i < achievementsData.achievements.Length; i++)
         {
-            achievementsData.achievements[i].info.Completed = PlayerPrefs.GetInt("achievementsData.achievements" + i.ToString() + "Completed") == 1 ? true : false;
+            achievementsData.achievements[i].info.Completed = PlayerPrefs.GetInt("achievementsData.achievements" + i.ToString() + "Completed") == 1;
             achievementsData.achievements[i].info.Value = PlayerPrefs.GetInt    ("achievementsData.achievements" + i.ToString() + "Value");  
-            achievementsData.achievements[i].info.GiveRewardToPlayer = PlayerPrefs.GetInt("achievementsData.achievements" + i.ToString() + "GiveRewardToPlayer") == 1 ? true : false;     
+            achievementsData.achievements[i].info.GiveRewardToPlayer = PlayerPrefs.GetInt("achievementsData.achievements" + i.ToString() + "GiveRewardToPlayer") == 1;     
         }
     }
 

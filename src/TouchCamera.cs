@@ -26,9 +26,6 @@ public class TouchCamera : MonoBehaviour
         }
         else
         {
-            // screen is computed but never read.
-            Vector2 screen = new Vector2(camera.pixelWidth, camera.pixelHeight);
-
             Vector2[] newTouchPositions = {
                         Input.GetTouch(0).position,
                         Input.GetTouch(1).position

@@ -30,7 +30,6 @@ public class Weapon : MonoBehaviour {
     public Transform turrentBarrelTransform;
     Tween rotateBarrelTween;
     Vector3 tempV3;
-    Vector3 tempV3_0;
 
     public GameObject fireEffectGO;
     Transform tempExplosionTransform;
@@ -129,11 +128,7 @@ public class Weapon : MonoBehaviour {
             }
             // The barrel aims at the position stored when the turn started, not the target's current
             // position, so a target destroyed meanwhile is not read.
-            tempV3_0 = tempV3;
-            tempV3_0.x = tempV3.x;
-            tempV3_0.z = tempV3.z;
-            tempV3_0.y = tempV3.y;
-            rotateBarrelTween = turrentBarrelTransform.DOLookAt(tempV3_0, duration * 0.01f);
+            rotateBarrelTween = turrentBarrelTransform.DOLookAt(tempV3, duration * 0.01f);
             
         });
 
@@ -194,16 +189,15 @@ public class Weapon : MonoBehaviour {
     void RotateTransformY(float minRot, float maxRot, Transform unit, float move) {
         Debug.Log(move);
         float angle = 0;
-        float tempMove = move;
         // Input below -0.5 turns toward minRot and above 0.5 toward maxRot; the range between does
         // nothing.
-        if (tempMove < -0.5f) {
+        if (move < -0.5f) {
             if (unit.transform.localEulerAngles.y > 360 + minRot) {
                 angle = Mathf.Lerp(unit.transform.localEulerAngles.y, 360 + minRot, Time.deltaTime * sensitivity * 0.4f);
             } else {
                 angle = Mathf.Lerp(unit.transform.localEulerAngles.y, minRot, Time.deltaTime * sensitivity);
             }
-        } else if (tempMove > 0.5f) {
+        } else if (move > 0.5f) {
             if (unit.transform.localEulerAngles.y > 360 + minRot) {
                 angle = Mathf.Lerp(unit.transform.localEulerAngles.y, 360 + maxRot, Time.deltaTime * sensitivity);
             } else {
