@@ -80,9 +80,9 @@ public class ChooseArmyMenu : MonoBehaviour
                 // Displayed value = start value + upgrade level * increment, e.g. 0.5 + 2 * 0.1 =
                 // 0.7.
                 float f = tempC.possibleVehicles[i].startParams[j] + tempC.possibleVehicles[i].upgrades[j] * PlayerData.instance.upgradeParams[j].increment;
-                // Only parameter 1 with a value strictly between 0 and 2 is shown scaled by 100,
+                // Only the defence with a value strictly between 0 and 2 is shown scaled by 100,
                 // so 0.7 is displayed as 70.
-                if (f < 2 && f > 0 && j == 1)
+                if (f < 2 && f > 0 && j == (int)VehicleParamType.Defence)
                 {
                     f *= 100;
                 }

@@ -34,11 +34,11 @@ public class TouchCamera : MonoBehaviour
             float newTouchDistance = newTouchVector.magnitude;
 
             // The 2D cross product divided by both lengths is the sine of the angle between the
-            // vectors; it is clamped so Asin never gets NaN, and dividing by pi/180 turns radians
+            // vectors; it is clamped so Asin never gets NaN, and dividing by Deg2Rad turns radians
             // into degrees about Z.
             transform.localRotation *=
                    Quaternion.Euler(new Vector3(0, 0,
-                         Mathf.Asin(Mathf.Clamp((oldTouchVector.y * newTouchVector.x - oldTouchVector.x * newTouchVector.y) / oldTouchDistance / newTouchDistance, -1f, 1f)) / 0.0174532925f));
+                         Mathf.Asin(Mathf.Clamp((oldTouchVector.y * newTouchVector.x - oldTouchVector.x * newTouchVector.y) / oldTouchDistance / newTouchDistance, -1f, 1f)) / Mathf.Deg2Rad));
 
             oldTouchPositions[0] = newTouchPositions[0];
             oldTouchPositions[1] = newTouchPositions[1];
