@@ -21,7 +21,7 @@ public class Achievement : ScriptableObject
     /// Saved progress. Completed marks the unlock, and GiveRewardToPlayer marks a reward still
     /// waiting to be claimed.
     /// </summary>
-    public Achievement.AchievementSaveData info;
+    public AchievementSaveData info;
 
     public event Action<Achievement> Completed;
 

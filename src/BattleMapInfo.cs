@@ -1,4 +1,5 @@
 using System;
+using UnityEngine;
 
 /// <summary>
 /// Serializable so map entries can be edited as inspector list items.
@@ -6,7 +7,7 @@ using System;
 [Serializable]
 public class BattleMapInfo
 {
-    public UnityEngine.Sprite avatar;
+    public Sprite avatar;
     public string name;
     public int winReward;
     public int loseReward;

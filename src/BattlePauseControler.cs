@@ -1,25 +1,29 @@
+using System.Collections;
+using UnityEngine;
+using UnityEngine.UI;
+
 /// <summary>
 /// Pauses by setting timeScale to 0. While paused, taps on bots open BotMeny for that bot.
 /// </summary>
-public class BattlePauseControler : UnityEngine.MonoBehaviour
+public class BattlePauseControler : MonoBehaviour
 {
     public bool battlePause = false;
     public BotMeny botMeny;
     public Bot curretBot;
     public Bot botToSelfControll;
-    public UnityEngine.GameObject mainCamJoi;
-    public UnityEngine.GameObject carControlJoi;
+    public GameObject mainCamJoi;
+    public GameObject carControlJoi;
     public RCCCameraOrbit rccCarCamera;
-    public UnityEngine.UI.Button FireButton;
-    public UnityEngine.GameObject RCCCamGO;
-    public UnityEngine.Camera rccCam;
-    public UnityEngine.GameObject mainCam;
+    public Button FireButton;
+    public GameObject RCCCamGO;
+    public Camera rccCam;
+    public GameObject mainCam;
     public void PauseButton()
     {
         if (!battlePause)
         {
             battlePause = true;
-            UnityEngine.Time.timeScale = 0;
+            Time.timeScale = 0;
             GameController.instance.botController.StartBattlePause();
             // OffSelfControll clears botToSelfControll, so direct driving resumes only if a bot is
             // chosen again during this pause.
@@ -31,7 +35,7 @@ public class BattlePauseControler : UnityEngine.MonoBehaviour
         else
         {
             battlePause = false;
-            UnityEngine.Time.timeScale = 1;
+            Time.timeScale = 1;
             botMeny.gameObject.SetActive(false);
             GameController.instance.botController.EndBattlePause();
             if (botToSelfControll)
@@ -51,7 +55,7 @@ public class BattlePauseControler : UnityEngine.MonoBehaviour
     {
     }
 
-    public void MoveBot(UnityEngine.Vector3 target)
+    public void MoveBot(Vector3 target)
     {
         // A bot given a move or stay order stops being the one queued for direct driving.
         if (curretBot == botToSelfControll)
@@ -127,24 +131,24 @@ public class BattlePauseControler : UnityEngine.MonoBehaviour
     
     
     
-    System.Collections.IEnumerator RayTouch()
+    IEnumerator RayTouch()
     {
         while (true)
         {
             // A realtime wait keeps polling running while timeScale is 0. In practice this resumes
             // about once per frame.
-            yield return new UnityEngine.WaitForSecondsRealtime(0.001f);
+            yield return new WaitForSecondsRealtime(0.001f);
             if (battlePause)
             {
-                if (UnityEngine.Input.GetMouseButtonDown(0))
+                if (Input.GetMouseButtonDown(0))
                 {
-                    UnityEngine.Ray ray = UnityEngine.Camera.main.ScreenPointToRay(UnityEngine.Input.mousePosition);
-                    UnityEngine.Debug.Log("MouseDown");
-                    UnityEngine.RaycastHit hit;
+                    Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
+                    Debug.Log("MouseDown");
+                    RaycastHit hit;
 
                     // Taps reach at most 500 units, and only colliders tagged BotTrigger select a
                     // bot.
-                    if (UnityEngine.Physics.Raycast(ray, out hit, 500))
+                    if (Physics.Raycast(ray, out hit, 500))
                     {
                         if (hit.collider.tag == "BotTrigger")
                         {

@@ -1,7 +1,9 @@
+using UnityEngine;
+
 /// <summary>
 /// Has no members, so adding it gives an object no behaviour.
 /// </summary>
-public class BlinckButton : UnityEngine.MonoBehaviour
+public class BlinckButton : MonoBehaviour
 {
 
 }

@@ -1,17 +1,20 @@
+using System.Collections;
+using UnityEngine;
+
 /// <summary>
 /// Screen-space menu pinned over the selected bot, offering move, stay and drive orders.
 /// </summary>
-public class BotMeny : UnityEngine.MonoBehaviour
+public class BotMeny : MonoBehaviour
 {
-    public UnityEngine.Transform target;
-    public UnityEngine.RectTransform rectTransform;
-    public UnityEngine.GameObject drivebutton;
-    public UnityEngine.GameObject stayButton;
-    public UnityEngine.GameObject[] activeNowImages;
-    public UnityEngine.GameObject targetToMove;
+    public Transform target;
+    public RectTransform rectTransform;
+    public GameObject drivebutton;
+    public GameObject stayButton;
+    public GameObject[] activeNowImages;
+    public GameObject targetToMove;
     public bool activeCorutine = false;
     private bool setDest = false;
-    public void SetUP(UnityEngine.Transform target, bool activDriveButton)
+    public void SetUP(Transform target, bool activDriveButton)
     {
 
         this.target = target;
@@ -31,12 +34,12 @@ public class BotMeny : UnityEngine.MonoBehaviour
         StartCoroutine(Mover());
     }
 
-    System.Collections.IEnumerator Mover()
+    IEnumerator Mover()
     {
         while (true)
         {
             // A realtime wait keeps the menu tracking its bot while timeScale is 0.
-            yield return new UnityEngine.WaitForSecondsRealtime(0.01f);
+            yield return new WaitForSecondsRealtime(0.01f);
             Move();
         }
     }
@@ -44,13 +47,13 @@ public class BotMeny : UnityEngine.MonoBehaviour
     public void Move()
     {
         if (target)
-            rectTransform.position = UnityEngine.Camera.main.WorldToScreenPoint(target.position);
+            rectTransform.position = Camera.main.WorldToScreenPoint(target.position);
     }
 
     
     public void MoveButton()
     {
-        UnityEngine.Debug.Log(activeCorutine);
+        Debug.Log(activeCorutine);
         // A second press while picking sets setDest, which ends the running pick loop instead of
         // starting another.
         if (!activeCorutine)
@@ -73,7 +76,7 @@ public class BotMeny : UnityEngine.MonoBehaviour
 
     }
 
-    System.Collections.IEnumerator SetDestenaniton()
+    IEnumerator SetDestenaniton()
     {
         activeCorutine = true;
         setDest = false;
@@ -84,16 +87,16 @@ public class BotMeny : UnityEngine.MonoBehaviour
         {
             // Every frame, so a one-frame mouse-down is never skipped; frames run while timeScale is 0.
             yield return null;
-            UnityEngine.Ray ray = UnityEngine.Camera.main.ScreenPointToRay(UnityEngine.Input.mousePosition);
-            UnityEngine.RaycastHit hit;
-            if (UnityEngine.Physics.Raycast(ray, out hit, 500))
+            Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
+            RaycastHit hit;
+            if (Physics.Raycast(ray, out hit, 500))
             {
                 if (hit.collider.tag == "Terrain")
                 {
                     // The marker follows the cursor only while it is over Terrain.
                     targetToMove.SetActive(true);
                     targetToMove.transform.position = hit.point;
-                    if (UnityEngine.Input.GetMouseButtonDown(0))
+                    if (Input.GetMouseButtonDown(0))
                     {
                         GameController.instance.battlePauseControler.MoveBot(hit.point);
                         

@@ -1,11 +1,12 @@
 using System;
+using UnityEngine;
 
 [Serializable]
 public class Country
 {
     public string name;
-    public UnityEngine.Sprite flagSprite;
-    public UnityEngine.Sprite avatarSprite;
+    public Sprite flagSprite;
+    public Sprite avatarSprite;
     public int[] complitedMissions;
     public VehicleInfo[] possibleVehicles;
     public LevelInfo[] levelsInfos;

@@ -1,15 +1,16 @@
 using UnityEngine;
+using UnityEngine.AI;
 
 public class InBotSelfControler : MonoBehaviour {
 
     RCCCarControllerV2 rcc;
     Rigidbody rb;
-    UnityEngine.AI.NavMeshAgent nav;
+    NavMeshAgent nav;
 
     void Start() {
         rcc = GetComponent<RCCCarControllerV2>();
         rb = GetComponent<Rigidbody>();
-        nav = GetComponent<UnityEngine.AI.NavMeshAgent>();
+        nav = GetComponent<NavMeshAgent>();
     }
 
     public void StartRCCPlay() {

@@ -35,8 +35,8 @@ namespace TalroDor.VSRATE
             }
 
             // Listeners receive the zero-based index, not the number of lit stars.
-            if (StarsManager.onNewratingEvent != null)
-                StarsManager.onNewratingEvent(num);
+            if (onNewratingEvent != null)
+                onNewratingEvent(num);
         }
 
         private void SetColorAlpha (GameObject obj, float alpha)

@@ -1,24 +1,25 @@
 using System;
 using System.Collections;
+using UnityEngine;
 
 namespace UnityStandardAssets.Utility
 {
 	/// <summary>
 	/// Runs each configured entry once, after its delay counted from Awake.
 	/// </summary>
-	public class TimedObjectActivator : UnityEngine.MonoBehaviour
+	public class TimedObjectActivator : MonoBehaviour
 	{
 		[Serializable]
 		public class Entries
 		{
-			public TimedObjectActivator.Entry[] entries;
+			public Entry[] entries;
 		}
 
 		[Serializable]
 		public class Entry
 		{
-			public UnityEngine.GameObject target;
-			public TimedObjectActivator.Action action;
+			public GameObject target;
+			public Action action;
 			public float delay;
 		}
 
@@ -49,7 +50,7 @@ namespace UnityStandardAssets.Utility
 					break;
 				case Action.Destroy:
 					// The engine's own delayed destroy is used here instead of a coroutine.
-					UnityEngine.Object.Destroy(entry.target, entry.delay);
+					Destroy(entry.target, entry.delay);
 					break;
 				default:
 					break;
@@ -57,23 +58,23 @@ namespace UnityStandardAssets.Utility
 			}
 		}
 
-		System.Collections.IEnumerator Activate(Entry entry)
+		IEnumerator Activate(Entry entry)
 		{
 			// WaitForSeconds uses scaled time, so a timeScale of 0 holds these actions back.
-			yield return new UnityEngine.WaitForSeconds(entry.delay);
+			yield return new WaitForSeconds(entry.delay);
 			entry.target.SetActive(true);
 		}
 
-		System.Collections.IEnumerator Deactivate(Entry entry)
+		IEnumerator Deactivate(Entry entry)
 		{
-			yield return new UnityEngine.WaitForSeconds(entry.delay);
+			yield return new WaitForSeconds(entry.delay);
 			entry.target.SetActive(false);
 		}
 
-		System.Collections.IEnumerator ReloadLevel(Entry entry)
+		IEnumerator ReloadLevel(Entry entry)
 		{
-			yield return new UnityEngine.WaitForSeconds(entry.delay);
-			UnityEngine.Application.LoadLevel(UnityEngine.Application.loadedLevel);
+			yield return new WaitForSeconds(entry.delay);
+			Application.LoadLevel(Application.loadedLevel);
 		}
 	}
 }

@@ -1,10 +1,12 @@
+using UnityEngine;
+
 namespace UnityStandardAssets.Utility
 {
-	public class TimedObjectDestructor : UnityEngine.MonoBehaviour
+	public class TimedObjectDestructor : MonoBehaviour
 	{
-		[UnityEngine.SerializeField]
+		[SerializeField]
 		private float m_TimeOut = 1.0f;
-		[UnityEngine.SerializeField]
+		[SerializeField]
 		private bool m_DetachChildren = false;
 
 		void Awake()
